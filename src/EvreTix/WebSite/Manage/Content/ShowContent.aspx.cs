@@ -105,7 +105,7 @@ namespace EvreTix.WebSite.Manage.Content
             HiddenType.Value = type.ToString();
             HdnNode.Value = CData.NodeID.ToString();
             HiddenGID.Value = GID;
-            DataTable ModelTable = bfield.GetModelFieldListall(DataConvert.CLng(ModelID)).Tables[0];
+            DataTable ModelTable = bfield.GetModelFieldAllList(DataConverter.CLng(ModelID)).Tables[0];
             ModelTable.Columns.Add(new DataColumn("FieldValue", typeof(string)));
             for (int i = 0; i < ModelTable.Rows.Count && dc.Rows.Count > 0; i++)
             {
@@ -147,7 +147,7 @@ namespace EvreTix.WebSite.Manage.Content
                 EvreTix.Model.M_CommonData CData = bll.GetCommonData(DataConverter.CLng(GID));
                 dt = bll.GetContentByItems(CData.TableName, CData.GeneralID);
                 DataTable table = dt;
-                DataSet ds = bmodel.ModelFieldSet(DataConvert.CLng(modeid));
+                DataSet ds = bmodel.ModelFieldSet(DataConverter.CLng(modeid));
                 if (DR["FieldType"].ToString() == "SqlType" || DR["FieldType"].ToString() == "SqlFile")
                 {
                     if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
@@ -339,7 +339,7 @@ namespace EvreTix.WebSite.Manage.Content
                 string username = buser.GetLogin().UserName;
                 username = StringHelper.Base64StringDecode(username);
                 GID = HiddenGID.Value;
-                EvreTix.Model.M_CommonData CData = bll.GetCommonData(DataConvert.CLng(GID));
+                EvreTix.Model.M_CommonData CData = bll.GetCommonData(DataConverter.CLng(GID));
                 NodeID = CData.NodeID;
                 ModelID = CData.ModelID.ToString();
                 CData.Title = txtTitle.Text;
@@ -404,7 +404,7 @@ namespace EvreTix.WebSite.Manage.Content
                 CData.FirstNodeID = GetFriestNode(PID);
                 CData.ParentTree = GetParentTree(PID);
                 CData.TopImg = Request.Form["selectpic"];
-                DataTable ModelTable = bfield.GetModelFieldAllList(DataConvert.CLng(ModelID)).Tables[0];
+                DataTable ModelTable = bfield.GetModelFieldAllList(DataConverter.CLng(ModelID)).Tables[0];
                 DataTable metable = new DataTable();
                 metable.Columns.Add(new DataColumn("FieldName", typeof(string)));
                 metable.Columns.Add(new DataColumn("FieldType", typeof(string)));
@@ -549,7 +549,7 @@ namespace EvreTix.WebSite.Manage.Content
                             {
                                 string addwater = Request.PhysicalApplicationPath + WaterModuleConfig.WaterConfig.imgLogo;
                                 string year; string savepath;
-                                bfield.SaveGz(img, out year, out savepath, ViewState["NodeDir"].ToString());
+                                bfield.SaveGz(img, out year, out savepath, ViewState["NodeID"].ToString());
                                 string downpath = "";
                                 if (img.Substring(0, 7) == "http://" && !img.Contains(SiteUrl) && !img.Contains(SiteConfig.SiteInfo.SiteUrl))
                                 {
@@ -578,9 +578,9 @@ namespace EvreTix.WebSite.Manage.Content
                 CData.PdfLink = "";
                 //添加LOG
                 M_LogInfo log = new EvreTix.Model.M_LogInfo(); 
-                log.Title = username + " 修改" + bmodel.GetModelById(DataConvert.CLng(ModelID)).ModelName; 
+                log.Title = username + " 修改" + bmodel.GetModelById(DataConverter.CLng(ModelID)).ModelName; 
                 log.ScriptName = Request.Url.ToString();
-                log.Message = "修改" + bmodel.GetModelById(DataConvert.CLng(ModelID)).ModelName + "<br />内容标题：" + CData.Title;; 
+                log.Message = "修改" + bmodel.GetModelById(DataConverter.CLng(ModelID)).ModelName + "<br />内容标题：" + CData.Title;; 
                 log.Category = LogCategory.信息管理;
                 log.UserName = username;
                 log.UserIP = Request.UserHostAddress;

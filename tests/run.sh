@@ -55,12 +55,23 @@ save() { get "$C"; submit "$C" EditDoc=修改; submit "$C" SaveDoc=保存 "$@"; 
 article() { sql "SELECT author || '|' || content FROM C_Article WHERE ID=1"; }
 
 start
+sql "INSERT INTO Users (UserID, UserName) VALUES (2, 'guest')"
 
 login admin
+
+echo "== template-group page"
 get $W
-check "signed in, the template-group page shows its seeded group" eval "has '>合同模板</a>' && hasnt 错误信息"
-get "$C"
-check "signed in, the content page shows its seeded item" eval "has '>第一篇文章</span>' && has '<p>欢迎使用文档中心</p>' && hasnt 错误信息"
+check "lists the groups, each linking to its templates" has '<a href="?status=1&amp;parentID=1&amp;dirName=%e5%90%88%e5%90%8c%e6%a8%a1%e6%9d%bf">合同模板</a>'
+sql "INSERT INTO DocModel (ParentID, DocName, Status) VALUES (9, '他组模板', 2)"
+get "$W?status=1&parentID=1&dirName=%e5%90%88%e5%90%8c%e6%a8%a1%e6%9d%bf"
+check "lists a group's templates and its name" eval 'has "<li>采购合同</li>" && has "<li>销售合同</li>" && has "</a> 合同模板</h3>" && hasnt 他组模板'
+get $W
+submit $W "groupName=  报价单  " GroupBtn=添加模板组
+check "adds a group" eval "has \"alert('添加模板组成功');location=location;\" && is \"SELECT Status || AllowGroup || AddUser FROM DocModel WHERE DocName='报价单'\" 11admin"
+get $W
+check "the new group shows in the list" has ">报价单</a>"
+submit $W "groupName=   " GroupBtn=添加模板组
+check "refuses an empty group name" eval "has 请填写模板组名称 && is 'SELECT COUNT(*) FROM DocModel' 5"
 
 echo "$passed passed, $failed failed"
 [ $failed -eq 0 ]

@@ -87,8 +87,9 @@ echo "== content page: edit and save"
 get "$C"
 submit "$C" EditDoc=修改
 check "edit shows the form" eval "has 'name=\"txt_author\" value=\"编辑部\"' && has '<input type=\"checkbox\" name=\"txt_mb\" value=\"1\" />合同模板' && has 'name=\"SaveDoc\"'"
+sql "UPDATE CommonModel SET Hits=42, InfoID='I7', TagKey='合同', TitleStyle='color:red', Subtitle='副题'"
 save txt_mb=1 txt_author=张三 "txt_content=<p>新的内容</p>"
-check "save stores the fields and the common row" eval "[ \"\$(article)\" = '张三|<p>新的内容</p>' ] && is 'SELECT Status, FirstNodeID, ParentTree FROM CommonModel' '99|1|,1,2,' && is 'SELECT ContentModel FROM Node WHERE NodeID=2' 1 && is \"SELECT COUNT(*) FROM Log WHERE Title='admin 修改文章'\" 1"
+check "save stores the fields and the common row, keeping the rest" eval "[ \"\$(article)\" = '张三|<p>新的内容</p>' ] && is 'SELECT Status, FirstNodeID, ParentTree, Hits, InfoID, TagKey, TitleStyle, Subtitle FROM CommonModel' '99|1|,1,2,|42|I7|合同|color:red|副题' && is 'SELECT ContentModel FROM Node WHERE NodeID=2' 1 && is \"SELECT COUNT(*) FROM Log WHERE Title='admin 修改文章'\" 1"
 get "$C"
 check "the next view shows the chosen groups and their templates" eval "has 'disabled=\"disabled\" value=\"1\" checked=\"checked\" />合同模板' && has '<li>采购合同</li>' && has 'id=\"docTitle\" name=\"docTitle\" value=\"第一篇文章\"' && has 'value=\"采购合同,销售合同;作者:张三;内容:&lt;p>新的内容&lt;/p>;\"'"
 sql "INSERT INTO DocModel (ID, DocName, Status) VALUES (20, '空模板组', 1)"
@@ -134,9 +135,9 @@ nginx -c "$tmp/img.conf" &
 imgpid=$!
 start
 login admin
-save txt_mb=1 txt_author=赵六 "txt_content=<p><img src=\"http://127.0.0.1:$img/pic.png\" /></p>"
-saved=$(sql "SELECT content FROM C_Article" | grep -o '/UploadFiles/2/[0-9]*/[0-9a-f]*\.png')
-check "save downloads a remote image and stores its local URL" eval "[ -n '$saved' ] && cmp -s '$tmp/site$saved' '$tmp/img/pic.png'"
+save txt_mb=1 txt_author=赵六 "txt_content=<p>不许赌博<img src=\"a.png\" /><img src=\"http://127.0.0.1:$img/pic.png\" /></p>"
+saved=$(sql "SELECT content FROM C_Article" | grep -o '不许\*\*<img src="a.png" /><img src="/UploadFiles/2/[0-9]*/[0-9a-f]*\.png' | sed 's/.*"//')
+check "save downloads a remote image, stores its local URL, keeps a local one and masks sensitive words" eval "[ -n '$saved' ] && cmp -s '$tmp/site$saved' '$tmp/img/pic.png'"
 mkdir -p "$tmp/site/Images"
 base64 -d > "$tmp/site/Images/WaterLogo.png" <<< iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC
 save txt_mb=1 txt_author=赵六 "txt_content=<p><img src=\"http://127.0.0.1:$img/pic.png\" /></p>"

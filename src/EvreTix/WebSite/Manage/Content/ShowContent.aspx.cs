@@ -393,14 +393,9 @@ namespace EvreTix.WebSite.Manage.Content
                 }
                 cModel.NodeName = txtNode.Text;
                 CData.EliteLevel = EliteLevel;
-                CData.InfoID = "";
-                CData.Hits = 0;
                 CData.CreateTime = DataConverter.CDate(Label6.Text);
                 CData.Inputer = Label8.Text;
-                CData.TagKey = "";
                 CData.Status = 99;
-                CData.Titlecolor = "";
-                CData.Subtitle = "";
                 CData.FirstNodeID = GetFriestNode(PID);
                 CData.ParentTree = GetParentTree(PID);
                 CData.TopImg = Request.Form["selectpic"];
@@ -544,14 +539,13 @@ namespace EvreTix.WebSite.Manage.Content
                         if (SiteConfig.SiteOption.IsSaveRemoteImage && MDR["FieldName"].ToString() == "content")//远程图片保存
                         {
                             List<string> ImgList = bfield.GetImgUrl(ctrl);//抓取图片
-                            ctrl = Page.Request.Form["txt_content"];
                             foreach (string img in ImgList)
                             {
                                 string addwater = Request.PhysicalApplicationPath + WaterModuleConfig.WaterConfig.imgLogo;
                                 string year; string savepath;
                                 bfield.SaveGz(img, out year, out savepath, ViewState["NodeID"].ToString());
                                 string downpath = "";
-                                if (img.Substring(0, 7) == "http://" && !img.Contains(SiteUrl) && !img.Contains(SiteConfig.SiteInfo.SiteUrl))
+                                if (img.StartsWith("http://") && !img.Contains(SiteUrl) && !img.Contains(SiteConfig.SiteInfo.SiteUrl))
                                 {
                                     try
                                     {

@@ -70,8 +70,8 @@ namespace EvreTix.WebSite.Manage.Content
         {
             buser.CheckIsLogin();
             mdocPer = bdocPer.SelByUserID(buser.GetLogin().UserID.ToString());
-            ModelID = string.IsNullOrEmpty(Request.QueryString["modeid"]) ? "0" : Request.QueryString["modeid"].ToString();
-            GID = string.IsNullOrEmpty(Request.QueryString["GID"]) ? "0" : Request.QueryString["GID"].ToString();
+            ModelID = string.IsNullOrEmpty(Request.QueryString["modeid"]) ? "0" : Request.QueryString["modeid"];
+            GID = string.IsNullOrEmpty(Request.QueryString["GID"]) ? "0" : Request.QueryString["GID"];
             if (ModelID == "0" || GID == "0")
             {
                 function.WriteErrMsg("参数出错,GID或ModelID为空");
@@ -100,7 +100,7 @@ namespace EvreTix.WebSite.Manage.Content
             TempHtml.Text = B_DocModel.getTemplateOnlyRead(B_DocModel.getTempXML(CData.Title));
             ModelHtml.Text = B_DocModel.getTemplateArrayList(B_DocModel.getTempXML(CData.Title));
             ModelHtml.Text+=bfield.GetUpdateAllHtml(DataConverter.CLng(ModelID), CData.NodeID, dc);
-            int type = string.IsNullOrEmpty(Request.QueryString["type"]) ? 0 : DataConverter.CLng(Request.QueryString["type"].ToString());
+            int type = string.IsNullOrEmpty(Request.QueryString["type"]) ? 0 : DataConverter.CLng(Request.QueryString["type"]);
             HdnModelID.Value = ModelID;
             HiddenType.Value = type.ToString();
             HdnNode.Value = CData.NodeID.ToString();
@@ -141,8 +141,8 @@ namespace EvreTix.WebSite.Manage.Content
                 TemplateF.ItemStyle.HorizontalAlign = HorizontalAlign.Left;
                 TemplateF.NullDisplayText = "";
                 TemplateF.HtmlEncode = false;
-                string modeid = string.IsNullOrEmpty(Request.QueryString["modeid"]) ? "0" : Request.QueryString["modeid"].ToString();
-                string GID = string.IsNullOrEmpty(Request.QueryString["GID"]) ? "0" : Request.QueryString["GID"].ToString();
+                string modeid = string.IsNullOrEmpty(Request.QueryString["modeid"]) ? "0" : Request.QueryString["modeid"];
+                string GID = string.IsNullOrEmpty(Request.QueryString["GID"]) ? "0" : Request.QueryString["GID"];
                 DataTable dt = new DataTable();
                 EvreTix.Model.M_CommonData CData = bll.GetCommonData(DataConverter.CLng(GID));
                 dt = bll.GetContentByItems(CData.TableName, CData.GeneralID);
@@ -158,7 +158,7 @@ namespace EvreTix.WebSite.Manage.Content
                             {
                                 try
                                 {
-                                    byte[] tb = (byte[])(table.Rows[0][(ds.Tables[0].Rows[a]["FieldName"].ToString())]);
+                                    byte[] tb = (byte[])table.Rows[0][ds.Tables[0].Rows[a]["FieldName"].ToString()];
                                     int length = tb.Length;
                                     if (length > 0)
                                     {
@@ -181,7 +181,7 @@ namespace EvreTix.WebSite.Manage.Content
                             {
                                 try
                                 {
-                                    byte[] tb = (byte[])(table.Rows[0][(ds.Tables[0].Rows[a]["FieldName"].ToString())]);
+                                    byte[] tb = (byte[])table.Rows[0][ds.Tables[0].Rows[a]["FieldName"].ToString()];
                                     int length = tb.Length;
                                     if (length > 0)
                                     {
@@ -237,7 +237,7 @@ namespace EvreTix.WebSite.Manage.Content
         public void GetNo(int NodeID)
         {
             EvreTix.Model.M_Node NodeCPX = bnode.GetNodeXML(NodeID);
-            if (DataConverter.CLng(NodeCPX.ParentID) > 0)
+            if (NodeCPX.ParentID > 0)
             {
                 GetNo(NodeCPX.ParentID);
             }
@@ -380,15 +380,15 @@ namespace EvreTix.WebSite.Manage.Content
                 if (cModel.ContentModel != "")
                 {
                     string strC = "," + cModel.ContentModel + ",";
-                    if (strC.IndexOf("," + ModelID.ToString() + ",") == -1)
+                    if (strC.IndexOf("," + ModelID + ",") == -1)
                     {
-                        cModel.ContentModel = cModel.ContentModel + "," + ModelID.ToString();
+                        cModel.ContentModel = cModel.ContentModel + "," + ModelID;
                         bnode.UpdateNode(cModel);
                     }
                 }
                 else
                 {
-                    cModel.ContentModel = ModelID.ToString();
+                    cModel.ContentModel = ModelID;
                     bnode.UpdateNode(cModel);
                 }
                 cModel.NodeName = txtNode.Text;
@@ -488,7 +488,7 @@ namespace EvreTix.WebSite.Manage.Content
                         {
                             try
                             {
-                                if (string.IsNullOrEmpty(Request.Cookies["Manage"]["Map"].ToString()))
+                                if (string.IsNullOrEmpty(Request.Cookies["Manage"]["Map"]))
                                 {
                                     ctrl = "0";
                                 }
@@ -535,7 +535,7 @@ namespace EvreTix.WebSite.Manage.Content
                                 ctrl = Page.Request.Form["txt_" + MDR["FieldName"].ToString()];
                             }
                         }
-                        string SiteUrl = HttpContext.Current.Request.Url.Authority.ToString();
+                        string SiteUrl = HttpContext.Current.Request.Url.Authority;
                         if (SiteConfig.SiteOption.IsSaveRemoteImage && MDR["FieldName"].ToString() == "content")//远程图片保存
                         {
                             List<string> ImgList = bfield.GetImgUrl(ctrl);//抓取图片
@@ -550,12 +550,12 @@ namespace EvreTix.WebSite.Manage.Content
                                     try
                                     {
                                         downpath = bfield.downRemoteImg(Server.MapPath(savepath), img, year, savepath, addwater);
-                                        ctrl = ctrl.Replace(img.ToString(), downpath);
+                                        ctrl = ctrl.Replace(img, downpath);
                                     }
                                     catch (Exception)
                                     {
                                         downpath = img;
-                                        ctrl = ctrl.Replace(img.ToString(), downpath);
+                                        ctrl = ctrl.Replace(img, downpath);
                                     }
                                 }
                             }
@@ -574,7 +574,7 @@ namespace EvreTix.WebSite.Manage.Content
                 M_LogInfo log = new EvreTix.Model.M_LogInfo(); 
                 log.Title = username + " 修改" + bmodel.GetModelById(DataConverter.CLng(ModelID)).ModelName; 
                 log.ScriptName = Request.Url.ToString();
-                log.Message = "修改" + bmodel.GetModelById(DataConverter.CLng(ModelID)).ModelName + "<br />内容标题：" + CData.Title;; 
+                log.Message = "修改" + bmodel.GetModelById(DataConverter.CLng(ModelID)).ModelName + "<br />内容标题：" + CData.Title; 
                 log.Category = LogCategory.信息管理;
                 log.UserName = username;
                 log.UserIP = Request.UserHostAddress;
@@ -606,7 +606,7 @@ namespace EvreTix.WebSite.Manage.Content
                 log.Priority = LogPriority.LOW;
                 log.PostString = "ID:" + GID;
                 log.UserName = buser.GetLogin().UserName;
-                log.UserIP = Request.UserHostAddress.ToString();
+                log.UserIP = Request.UserHostAddress;
                 log.Timestamp = System.DateTime.Now;
                 B_Log.Add(log);
                 Response.Write("<script>alert('删除成功!');location=location;</script>");

@@ -78,11 +78,10 @@ namespace EvreTix.WebSite.Manage.Content
             }
             HdnModelID.Value = ModelID;
             bmodel.GetModelById(DataConverter.CLng(ModelID));
-            DataTable table = new DataTable();
             ShowGrid();//显示字段列表
             EvreTix.Model.M_CommonData CData = bll.GetCommonData(DataConverter.CLng(GID));
             ViewState["NodeID"] = CData.NodeID;
-            table = bll.GetContentByItems(CData.TableName, CData.GeneralID);
+            DataTable table = bll.GetContentByItems(CData.TableName, CData.GeneralID);
             if (table != null && table.Rows.Count > 0)
             {
                 DetailsView1.DataSource = table.DefaultView;
@@ -143,10 +142,8 @@ namespace EvreTix.WebSite.Manage.Content
                 TemplateF.HtmlEncode = false;
                 string modeid = string.IsNullOrEmpty(Request.QueryString["modeid"]) ? "0" : Request.QueryString["modeid"];
                 string GID = string.IsNullOrEmpty(Request.QueryString["GID"]) ? "0" : Request.QueryString["GID"];
-                DataTable dt = new DataTable();
                 EvreTix.Model.M_CommonData CData = bll.GetCommonData(DataConverter.CLng(GID));
-                dt = bll.GetContentByItems(CData.TableName, CData.GeneralID);
-                DataTable table = dt;
+                DataTable table = bll.GetContentByItems(CData.TableName, CData.GeneralID);
                 DataSet ds = bmodel.ModelFieldSet(DataConverter.CLng(modeid));
                 if (DR["FieldType"].ToString() == "SqlType" || DR["FieldType"].ToString() == "SqlFile")
                 {
@@ -159,8 +156,7 @@ namespace EvreTix.WebSite.Manage.Content
                                 try
                                 {
                                     byte[] tb = (byte[])table.Rows[0][ds.Tables[0].Rows[a]["FieldName"].ToString()];
-                                    int length = tb.Length;
-                                    if (length > 0)
+                                    if (tb.Length > 0)
                                     {
                                         TemplateF.HeaderText = DR["FieldAlias"].ToString() + "<a href='" + customPath2 + "Content/ShowPic.aspx?Gid=" + CData.GeneralID + "&ModeID=" + CData.ModelID + "&FileName=" + DR["FieldName"].ToString() + "' class='pics' target='_blank'>预览图片</a>";
                                         TemplateF.DataField = DR["FieldName"].ToString();
@@ -182,8 +178,7 @@ namespace EvreTix.WebSite.Manage.Content
                                 try
                                 {
                                     byte[] tb = (byte[])table.Rows[0][ds.Tables[0].Rows[a]["FieldName"].ToString()];
-                                    int length = tb.Length;
-                                    if (length > 0)
+                                    if (tb.Length > 0)
                                     {
                                         TemplateF.HeaderText = DR["FieldAlias"].ToString() + "<a  href='' onclick=\"window.open('" + customPath2 + "Content/ShowPic.aspx?type=1&Gid=" + CData.GeneralID + "&ModeID=" + CData.ModelID + "&FileName=" + DR["FieldName"].ToString() + "')\" class='pics' >下载文件</a>";
                                         TemplateF.DataField = DR["FieldName"].ToString();
@@ -223,16 +218,14 @@ namespace EvreTix.WebSite.Manage.Content
         /// <returns></returns>
         private bool FindInArr(string[] OldArr, string key)
         {
-            bool Sign = false;
-            string[] strArr = OldArr;
-            for (int i = 0; i < strArr.Length; i++)
+            for (int i = 0; i < OldArr.Length; i++)
             {
-                if (key == strArr[i])
+                if (key == OldArr[i])
                 {
                     return true;
                 }
             }
-            return Sign;
+            return false;
         }
         public void GetNo(int NodeID)
         {
@@ -281,11 +274,9 @@ namespace EvreTix.WebSite.Manage.Content
         protected void BindData(string title)
         {
             string ConfigUploadDir = m_ConfigUploadDir + title;
-            DataTable DT = new DataTable();
             try
             {
-                ConfigUploadDir = m_ConfigUploadDir + title;
-                DT = FileSystemObject.GetDirectoryInfos(Request.PhysicalApplicationPath + ConfigUploadDir, FsoMethod.All);
+                DataTable DT = FileSystemObject.GetDirectoryInfos(Request.PhysicalApplicationPath + ConfigUploadDir, FsoMethod.All);
                 DT.DefaultView.RowFilter = "content_type not in ('xml')";
                 if (DT.DefaultView.ToTable().Rows.Count < 1)
                 {
@@ -743,8 +734,7 @@ namespace EvreTix.WebSite.Manage.Content
         /// <returns></returns>
         public DataTable SelectDistinctByField(System.Data.DataTable dt, string FieldName)
         {
-            System.Data.DataTable dt1 = new System.Data.DataTable();
-            dt1 = dt.Copy();
+            System.Data.DataTable dt1 = dt.Copy();
             System.Data.DataRow[] drbox = dt1.Select("", FieldName);
             object LastValue = null;
             for (int i = 0; i < drbox.Length; i++)

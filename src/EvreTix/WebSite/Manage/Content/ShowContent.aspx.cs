@@ -90,9 +90,9 @@ namespace EvreTix.WebSite.Manage.Content
                 txtTitle.Text = table.Rows[0]["title"].ToString();
                 GeneralID.Text = table.Rows[0]["GeneralID"].ToString();
                 txtTitle.Style.Value = table.Rows[0]["TitleStyle"].ToString();
-                M_Node cb = bnode.GetNodeXML(DataConverter.CLng(table.Rows[0]["NodeID"]));
-                txtNode.Text = cb.NodeName;
-                Label7.Text = ("<a href='ContentManage.aspx?Nodeid=" + cb.NodeID + "'>" + cb.NodeName + "</a>");
+                M_Node node = bnode.GetNodeXML(DataConverter.CLng(table.Rows[0]["NodeID"]));
+                txtNode.Text = node.NodeName;
+                Label7.Text = "<a href='ContentManage.aspx?Nodeid=" + node.NodeID + "'>" + node.NodeName + "</a>";
                 Label6.Text = DataConverter.CDate(table.Rows[0]["CreateTime"]).ToString();
             }
             DataTable dc = bll.GetContent(DataConverter.CLng(GID));
@@ -229,14 +229,14 @@ namespace EvreTix.WebSite.Manage.Content
         }
         public void GetNo(int NodeID)
         {
-            EvreTix.Model.M_Node NodeCPX = bnode.GetNodeXML(NodeID);
-            if (NodeCPX.ParentID > 0)
+            EvreTix.Model.M_Node node = bnode.GetNodeXML(NodeID);
+            if (node.ParentID > 0)
             {
-                GetNo(NodeCPX.ParentID);
+                GetNo(node.ParentID);
             }
             else
             {
-                FNodeID = NodeCPX.NodeID;
+                FNodeID = node.NodeID;
             }
         }
         protected int FNodeID;
@@ -248,11 +248,11 @@ namespace EvreTix.WebSite.Manage.Content
         }
         public string GetParentTree(int NodeID)
         {
-            EvreTix.Model.M_Node NodeCPX = bnode.GetNodeXML(NodeID);
+            EvreTix.Model.M_Node node = bnode.GetNodeXML(NodeID);
             returnnodelist = NodeID + "," + returnnodelist;
-            if (NodeCPX.NodeID > 0 && NodeCPX.ParentID > 0)
+            if (node.NodeID > 0 && node.ParentID > 0)
             {
-                GetParentTree(NodeCPX.ParentID);
+                GetParentTree(node.ParentID);
             }
             if (returnnodelist != "")
             {
@@ -367,22 +367,22 @@ namespace EvreTix.WebSite.Manage.Content
                     }
                 }
                 //修改节点的类型
-                EvreTix.Model.M_Node cModel = bnode.GetNodeXML(NodeID);
-                if (cModel.ContentModel != "")
+                EvreTix.Model.M_Node node = bnode.GetNodeXML(NodeID);
+                if (node.ContentModel != "")
                 {
-                    string strC = "," + cModel.ContentModel + ",";
+                    string strC = "," + node.ContentModel + ",";
                     if (strC.IndexOf("," + ModelID + ",") == -1)
                     {
-                        cModel.ContentModel = cModel.ContentModel + "," + ModelID;
-                        bnode.UpdateNode(cModel);
+                        node.ContentModel = node.ContentModel + "," + ModelID;
+                        bnode.UpdateNode(node);
                     }
                 }
                 else
                 {
-                    cModel.ContentModel = ModelID;
-                    bnode.UpdateNode(cModel);
+                    node.ContentModel = ModelID;
+                    bnode.UpdateNode(node);
                 }
-                cModel.NodeName = txtNode.Text;
+                node.NodeName = txtNode.Text;
                 CData.EliteLevel = EliteLevel;
                 CData.CreateTime = DataConverter.CDate(Label6.Text);
                 CData.Inputer = Label8.Text;
